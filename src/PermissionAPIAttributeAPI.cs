@@ -1,0 +1,31 @@
+using System;
+using System.Linq;
+using System.Web.Http;
+using System.Web.Http.Controllers;
+
+namespace Valravia.PELNELIX.MVCExtensions
+{
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = true, AllowMultiple = true)]
+    public class PermissionAPIAttributeAPI : AuthorizeAttribute
+    {
+        protected override bool IsAuthorized(HttpActionContext actionContext)
+        {
+            // Any request standard authorization accepts passes here, so the role check below only
+            // ever widens access and never narrows it.
+            if (base.IsAuthorized(actionContext)) { return true; }
+            var controller = actionContext.ControllerContext.Controller;
+            var basecontroller = controller as BaseAPIController;
+            if (basecontroller == null) { throw new InvalidOperationException("Controller must implement the BaseController"); }
+            var userroles = basecontroller.Roles;
+            // Splits the configured roles on commas, trims them and drops blanks, so " Admin,
+            // ,Editor" gives ["Admin", "Editor"].
+            var roles = (Roles ?? "").Split(',').Select(piece => new { raw = piece, trimmed = piece.Trim() }).Where(o => !string.IsNullOrEmpty(o.trimmed)).Select(o => o.trimmed).ToArray();
+
+            // Denies when the user has no roles or none are configured; passing needs at least one
+            // shared role.
+            if (userroles == null || userroles.Count == 0 || string.IsNullOrEmpty(Roles) || roles.Length == 0 || !roles.Any(o => userroles.Contains(o)))
+                return false;
+            return true;
+        }
+    }
+}
