@@ -16,6 +16,7 @@ namespace Valravia.PELNELIX.MVCExtensions
             var controller = actionContext.ControllerContext.Controller;
             var basecontroller = controller as BaseAPIController;
             if (basecontroller == null) { throw new InvalidOperationException("Controller must implement the BaseController"); }
+            basecontroller.OnBeforeAuthorize();
             var userroles = basecontroller.Roles;
             // Splits the configured roles on commas, trims them and drops blanks, so " Admin,
             // ,Editor" gives ["Admin", "Editor"].
