@@ -57,9 +57,12 @@ namespace Valravia.PELNELIX.MVCExtensions
                     }
                     else
                     {
-                        // After a timeout the process keeps running. The Result call then waits
-                        // until stdout closes, so the timeout does not bound the total wait.
-                        p.WaitForExit(milliseconds);
+                        // After a timeout the process is ended, so stdout closes and the Result
+                        // call returns what it wrote until then.
+                        if (!p.WaitForExit(milliseconds))
+                        {
+                            p.Kill();
+                        }
                     }
                     //获取进程的输出  
                     returnedSctring = outputTask.Result;
