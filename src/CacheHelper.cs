@@ -73,11 +73,11 @@ namespace Valravia.PELNELIX.MVCExtensions
         public static string GetKey(Type t, params object[] listParams)
         {
             // For example, type A.B with parameters 1 and "x" gives "A_B_1_x_". A null parameter
-            // adds "Null" with no trailing underscore.
+            // adds "Null_".
             string key = t.FullName.Replace(".", "_") + "_";
             for (int i = 0; i < listParams.Length; i++)
             {
-                key += listParams[i] == null ? "Null" : string.Concat(listParams[i], "_");
+                key += listParams[i] == null ? "Null_" : string.Concat(listParams[i], "_");
             }
             return key;
         }
