@@ -1,0 +1,1 @@
+<%@ Application Inherits="Valravia.PELNELIX.MVCExtensions.Example.ExampleApplication" Language="C#" %>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Valravia.PELNELIX.MVCExtensions.Tests.TestApplication" Language="C#" %>
