@@ -70,7 +70,7 @@ namespace Valravia.PELNELIX.MVCExtensions
             }
             catch(Exception)
             {
-                //Ignore
+                throw;
             }
             finally
             {

@@ -10,12 +10,16 @@ namespace Valravia.PELNELIX.MVCExtensions
     {
         protected override bool IsAuthorized(HttpActionContext actionContext)
         {
-            // Any request standard authorization accepts passes here, so the role check below only
-            // ever widens access and never narrows it.
+            // Any request standard authorization accepts passes here. Otherwise only a signed-in user
+            // whom Users names (when set) may pass on the roles from the user store.
             if (base.IsAuthorized(actionContext)) { return true; }
             var controller = actionContext.ControllerContext.Controller;
             var basecontroller = controller as BaseAPIController;
             if (basecontroller == null) { throw new InvalidOperationException("Controller must implement the BaseController"); }
+            var user = actionContext.ControllerContext.RequestContext.Principal;
+            if (user == null || !user.Identity.IsAuthenticated) { return false; }
+            var users = PermissionAttribute.SplitString(Users);
+            if (users.Length > 0 && !users.Contains(user.Identity.Name, StringComparer.OrdinalIgnoreCase)) { return false; }
             basecontroller.OnBeforeAuthorize();
             var userroles = basecontroller.Roles;
             // Splits the configured roles on commas, trims them and drops blanks, so " Admin,

@@ -48,6 +48,7 @@ namespace Valravia.PELNELIX.MVCExtensions.Tests
             Assert.Equal("200 \"audit\"", TestApplication.Get("bob", "/api/Values/GetAudit"));
             Assert.Equal(Denied, TestApplication.Get("carol", "/api/Values/GetAudit"));
             Assert.Equal("200 \"audit\"", TestApplication.Get("dave:Auditor", "/api/Values/GetAudit"));
+            Assert.Equal(Denied, TestApplication.Get("bob", "/api/Values/GetDaveAudit"));
         }
 
         [Fact]

@@ -155,6 +155,12 @@ namespace Valravia.PELNELIX.MVCExtensions.Tests
         {
             return "audit";
         }
+
+        [PermissionAPIAttributeAPI(Roles = "Auditor", Users = "dave")]
+        public string GetDaveAudit()
+        {
+            return "audit";
+        }
     }
 
     /// <summary>
