@@ -21,7 +21,7 @@ namespace Valravia.PELNELIX.MVCExtensions
             // The command argument is an AppSettings key, not an executable. Only the configured
             // value is run.
             string configCommand = ConfigurationManager.AppSettings[command];
-            string returnedSctring = "";
+            string returnedString = "";
             if (string.IsNullOrWhiteSpace(configCommand))
             {
                 throw new Exception("please insert the " + command + " command in the AppSetting of the config");
@@ -65,7 +65,7 @@ namespace Valravia.PELNELIX.MVCExtensions
                         }
                     }
                     //获取进程的输出  
-                    returnedSctring = outputTask.Result;
+                    returnedString = outputTask.Result;
                 }
             }
             catch(Exception)
@@ -80,7 +80,7 @@ namespace Valravia.PELNELIX.MVCExtensions
                 }
             }
 
-            return returnedSctring;
+            return returnedString;
         }
     }
 }
