@@ -68,10 +68,6 @@ namespace Valravia.PELNELIX.MVCExtensions
                     returnedString = outputTask.Result;
                 }
             }
-            catch(Exception)
-            {
-                throw;
-            }
             finally
             {
                 if (p != null)
