@@ -60,11 +60,11 @@ namespace Valravia.PELNELIX.MVCExtensions
             {
                 // A null type means routing found no controller, so this answers 404 like
                 // DefaultControllerFactory.
-                throw new HttpException(404, string.Format("DefaultControllerFactory_NoControllerFound"));
+                throw new HttpException(404, "DefaultControllerFactory_NoControllerFound");
             }
             if (!typeof(IController).IsAssignableFrom(controllerType))
             {
-                throw new ArgumentException(string.Format("DefaultControllerFactory_TypeDoesNotSubclassControllerBase"), "controllerType");
+                throw new ArgumentException("DefaultControllerFactory_TypeDoesNotSubclassControllerBase", "controllerType");
             }
             
             // TryGet returns null when the type cannot be resolved. MVC then fails with its own

@@ -55,11 +55,11 @@ namespace Valravia.PELNELIX.MVCExtensions
         {
             if (controllerType == null)
             {
-                throw new HttpException(404, string.Format("DefaultControllerFactory_NoControllerFound"));
+                throw new HttpException(404, "DefaultControllerFactory_NoControllerFound");
             }
             if (!typeof(IHttpController).IsAssignableFrom(controllerType))
             {
-                throw new ArgumentException(string.Format("DefaultControllerFactory_TypeDoesNotSubclassControllerBase"), "controllerType");
+                throw new ArgumentException("DefaultControllerFactory_TypeDoesNotSubclassControllerBase", "controllerType");
             }
 
             // A null here, when resolution fails, leaves Web API to report that no controller
