@@ -52,7 +52,7 @@ namespace Valravia.PELNELIX.MVCExtensions
                 // A proxy max age of zero keeps shared caches from serving an authorized page. The
                 // validation callback makes the output cache re-check authorization on every
                 // cached hit.
-                cachePolicy.SetProxyMaxAge(new TimeSpan(0));
+                cachePolicy.SetProxyMaxAge(TimeSpan.Zero);
                 cachePolicy.AddValidationCallback(CacheValidateHandler, null /* data */);
             }
             else
