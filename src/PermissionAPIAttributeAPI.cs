@@ -24,7 +24,7 @@ namespace Valravia.PELNELIX.MVCExtensions
             var userroles = basecontroller.Roles;
             // Splits the configured roles on commas, trims them and drops blanks, so " Admin,
             // ,Editor" gives ["Admin", "Editor"].
-            var roles = (Roles ?? "").Split(',').Select(piece => new { raw = piece, trimmed = piece.Trim() }).Where(o => !string.IsNullOrEmpty(o.trimmed)).Select(o => o.trimmed).ToArray();
+            var roles = PermissionAttribute.SplitString(Roles);
 
             // Denies when the user has no roles or none are configured; passing needs at least one
             // shared role.
